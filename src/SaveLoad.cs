@@ -75,6 +75,7 @@ public class SaveLoad : MonoBehaviour {
 		UpdateScoreBeforeSave();
 		
 		PlayerPrefs.SetString("continue_game", "true");
+		PlayerPrefs.SetInt("current_score", VariableManager.currentScore);
 		SaveFieldData();
 		SaveArroundFieldData();
 	}
