@@ -5,8 +5,9 @@ using Xunit;
 
 public class GameTests
 {
-	// Colour 0 at (5,4) and (5,5) waits for a third from below; the block of colour 1 at (4,4), pushed right, rests on it.
-	static readonly int[] group = { 5, 4, 0, 0, 5, 5, 0, 0, 4, 4, 1, 2, 7, 4, 2, 0 };
+	// Colour 0 at (5,4) and (5,5) waits for a third from below; the block of colour 1 at (4,4), pushed right, rests on it;
+	// colour 3 at (9,9) takes the corner.
+	static readonly int[] group = { 5, 4, 0, 0, 5, 5, 0, 0, 4, 4, 1, 2, 7, 4, 2, 0, 9, 9, 3, 0 };
 
 	// A saved game with the main field's cells given as x, y, colour, direction, and every waiting block of colour 0.
 	static void Saved (int score, params int[] cells)
@@ -49,17 +50,20 @@ public class GameTests
 	}
 
 	[Fact]
-	public void APushedBlockStopsAGroupOfThreeIsClearedAndTheFreedBlockMovesOn ()
+	public void APushIntoATakenCellDoesNothingAndAGroupOfThreeIsClearedAndTheFreedBlockMovesOn ()
 	{
 		Saved(0, group);
+		Transform waiting = Run.Find<ArroundField>().blocks[6, 9].block;
+		Program.Command("push 2 9");
+		Assert.Same(waiting, Run.Find<ArroundField>().blocks[6, 9].block);
 		Program.Command("push 0 5");
 		Assert.Equal("3", Run.Text("Score"));
 		Assert.Equal("+3", Run.Text("Points"));
 		Block[,] blocks = Run.Find<MainField>().blocks;
-		Assert.Equal(new[] { 1, 2 }, Cells().Select(b => b.colorize));
+		Assert.Equal(new[] { 1, 2, 3 }, Cells().Select(b => b.colorize));
 		Assert.Equal(1, blocks[6, 4].colorize);
 		Assert.True(blocks[6, 4].block.position == new Vector3(6, 4, 0));
-		Assert.Equal(122, Object.FindObjectsOfType<tk2dSprite>().Length);
+		Assert.Equal(123, Object.FindObjectsOfType<tk2dSprite>().Length);
 	}
 
 	[Fact]

@@ -6,6 +6,12 @@ using Xunit;
 public class MenuTests
 {
 	static readonly string[] numbers = { "TotalScore", "BestScore", "CurrentScore", "TotalLevels", "BestLevels", "CurrentLevel" };
+	static readonly string[] keys = { "top_score", "best_score", "current_score", "total_levels", "best_level", "current_level" };
+
+	static void Store (params int[] values)
+	{
+		for (int k = 0; k < keys.Length; k++) PlayerPrefs.SetInt(keys[k], values[k]);
+	}
 
 	[Fact]
 	public void MenuShowsZerosOnAFirstRunThenWhatPlayerPrefsHolds ()
@@ -13,12 +19,7 @@ public class MenuTests
 		Run.FirstRun();
 		Assert.Equal(1, PlayerPrefs.GetInt("first_run"));
 		Assert.All(numbers, name => Assert.Equal("0", Run.Text(name)));
-		PlayerPrefs.SetInt("top_score", 12);
-		PlayerPrefs.SetInt("best_score", 7);
-		PlayerPrefs.SetInt("current_score", 5);
-		PlayerPrefs.SetInt("total_levels", 4);
-		PlayerPrefs.SetInt("best_level", 3);
-		PlayerPrefs.SetInt("current_level", 2);
+		Store(12, 7, 5, 4, 3, 2);
 		Run.Restart();
 		Assert.Equal(new[] { "12", "7", "5", "4", "3", "2" }, numbers.Select(Run.Text));
 	}
@@ -27,16 +28,11 @@ public class MenuTests
 	public void NewGameAddsTheCurrentScoreAndLevelToTheTotalsKeepsTheBestsAndLoadsTheGame ()
 	{
 		Run.FirstRun();
-		PlayerPrefs.SetInt("top_score", 10);
-		PlayerPrefs.SetInt("best_score", 8);
-		PlayerPrefs.SetInt("current_score", 5);
-		PlayerPrefs.SetInt("total_levels", 3);
-		PlayerPrefs.SetInt("best_level", 4);
-		PlayerPrefs.SetInt("current_level", 2);
+		Store(10, 8, 5, 3, 4, 2);
 		Run.Restart();
 		Program.Command("click Reset");
 		Assert.NotNull(Run.Find<MainField>());
-		Assert.Equal(new[] { 15, 8, 0, 5, 4, 0 }, new[] { "top_score", "best_score", "current_score", "total_levels", "best_level", "current_level" }.Select(key => PlayerPrefs.GetInt(key)));
+		Assert.Equal(new[] { 15, 8, 0, 5, 4, 0 }, keys.Select(key => PlayerPrefs.GetInt(key)));
 	}
 
 	[Fact]
