@@ -272,7 +272,7 @@ public class MainField : MonoBehaviour
 	private int DetectDown(int number) 
 	{
 		int current = number+1;
-		if (current>=height) return -1;
+		if (current>=width) return -1;
 		return current;
 	}
 	
@@ -286,7 +286,7 @@ public class MainField : MonoBehaviour
 	private int DetectRight(int number) 
 	{
 		int current = number+1;
-		if (current==width) return -1;
+		if (current==height) return -1;
 		return current;
 	}
 	

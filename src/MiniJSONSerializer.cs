@@ -13,7 +13,7 @@ public static class MiniJSONSerializer
 		foreach(FieldInfo field in objectType.GetFields().Where(f => f.IsPublic)) {
 			
 			var type = field.FieldType;
-			if(type == typeof(string) || type == typeof(float) || type == typeof(int)) {
+			if(type == typeof(string) || type.IsPrimitive || type == typeof(decimal) || field.GetValue(obj) == null) {
 				serializer.Add(ProcessFieldName(field.Name), field.GetValue(obj));
 			}
 			else

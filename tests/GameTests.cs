@@ -66,6 +66,28 @@ public class GameTests
 		Assert.Equal(123, Object.FindObjectsOfType<tk2dSprite>().Length);
 	}
 
+	// The group's job on a field higher than wide, the corner block moved to its top: the search stays in the field.
+	[Fact]
+	public void AGroupIsClearedOnAFieldThatIsNotSquare ()
+	{
+		Saved(0, group);
+		PlayerPrefs.SetString("field_data", PlayerPrefs.GetString("field_data").Replace("9:9", "9:11"));
+		System.Action<string> build = Application.sceneBuilder;
+		Application.sceneBuilder = scene => { build(scene); Run.Find<MainField>().height = 12; };
+		Application.LoadLevel("Game");
+		Application.Run(1f);
+		Program.Command("push 0 5");
+		Assert.Equal("3", Run.Text("Score"));
+	}
+
+	// A cleared block's empty sprite, and numbers other than int and float, are written as they are.
+	[Fact]
+	public void MiniJSONSerializerWritesANullFieldAndEveryNumber ()
+	{
+		Assert.Equal("{\"block\":null,\"colorize\":-1,\"direction\":-1,\"dirt\":false}", MiniJSONSerializer.SerializeObject(ScriptableObject.CreateInstance<Block>()));
+		Assert.Equal("{\"_item1\":5,\"_item2\":0.5}", MiniJSONSerializer.SerializeObject((5L, 0.5)));
+	}
+
 	[Fact]
 	public void ABlockThatReachesTheEdgeEndsTheGameAndTheMenuShowsTheTotals ()
 	{
