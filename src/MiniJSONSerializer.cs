@@ -20,7 +20,7 @@ public static class MiniJSONSerializer
 				serializer.Add(ProcessFieldName(field.Name), SerializeObject(field.GetValue(obj)));
 		}
 
-		return MiniJSONfix.Json.Serialize(serializer);
+		return MiniJSON.Json.Serialize(serializer);
 	}
 
 	private static string ProcessFieldName(string name) {

@@ -1,4 +1,4 @@
-// Stand-in for MiniJSON and the game's MiniJSONfix copy of it: hands on to System.Text.Json.
+// Stand-in for MiniJSON: hands on to System.Text.Json.
 // Objects come back as Dictionary<string, object>, arrays as List<object>, numbers as long or double.
 using System.Collections.Generic;
 using System.Linq;
@@ -24,13 +24,5 @@ namespace MiniJSON
 				default: return null;
 			}
 		}
-	}
-}
-
-namespace MiniJSONfix
-{
-	public static class Json
-	{
-		public static string Serialize (object obj) { return MiniJSON.Json.Serialize(obj); }
 	}
 }
