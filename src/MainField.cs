@@ -38,18 +38,18 @@ public class MainField : MonoBehaviour
 		
 		do 
 		{
-			int iterator = Random.Range(width/2-currentColorize/2, width/2+currentColorize/2);
-			int jterator = Random.Range(height/2-currentColorize/2, height/2+currentColorize/2);
+			int x = Random.Range(width/2-currentColorize/2, width/2+currentColorize/2);
+			int y = Random.Range(height/2-currentColorize/2, height/2+currentColorize/2);
 			
-			if (blocks[iterator,jterator].direction==-1) {
+			if (blocks[x,y].direction==-1) {
 				Transform trans = Instantiate(cloneElement) as Transform;
-				trans.position = new Vector3(iterator, jterator, 0);
-				trans.name = iterator+":"+jterator;
+				trans.position = new Vector3(x, y, 0);
+				trans.name = x+":"+y;
 				int rand = (counter<colorize) ? counter : Random.Range(0, colorize);
 				trans.GetComponent<tk2dSprite>().SetSprite("block_" + rand+"_0");
-				blocks[iterator,jterator].block = trans;
-				blocks[iterator,jterator].colorize = rand;
-				blocks[iterator,jterator].direction = 0;
+				blocks[x,y].block = trans;
+				blocks[x,y].colorize = rand;
+				blocks[x,y].direction = 0;
 				counter ++;
 			}
 			
