@@ -294,27 +294,23 @@ public class MainField : MonoBehaviour
 	{
 		if (blocks[i,j].dirt) return;
 		
-		bool fromSearch = false;
-		
 		int cur = blocks[i,j].colorize;
 		
-		if (!fromSearch) {
-			blocks[i,j].dirt = true;
-			subScore++;
-			if (FindSelectDirect(i,j)) {
-				if (oldDirection!=1 && DetectUp(i)!=-1 && blocks[DetectUp(i),j].colorize==cur) {
-					MarkDirtCell(DetectUp(i),j,2);
-				}
-				if (oldDirection!=2 && DetectDown(i)!=-1 && blocks[DetectDown(i),j].colorize==cur) {
-					MarkDirtCell(DetectDown(i),j,1);
-				}
-				if (oldDirection!=3 && DetectLeft(j)!=-1 && blocks[i,DetectLeft(j)].colorize==cur) {
-					MarkDirtCell(i,DetectLeft(j),4);
-				}
-				if (oldDirection!=4 && DetectRight(j)!=-1 && blocks[i,DetectRight(j)].colorize==cur) {
-					MarkDirtCell(i,DetectRight(j),3);
-				}	
+		blocks[i,j].dirt = true;
+		subScore++;
+		if (FindSelectDirect(i,j)) {
+			if (oldDirection!=1 && DetectUp(i)!=-1 && blocks[DetectUp(i),j].colorize==cur) {
+				MarkDirtCell(DetectUp(i),j,2);
 			}
+			if (oldDirection!=2 && DetectDown(i)!=-1 && blocks[DetectDown(i),j].colorize==cur) {
+				MarkDirtCell(DetectDown(i),j,1);
+			}
+			if (oldDirection!=3 && DetectLeft(j)!=-1 && blocks[i,DetectLeft(j)].colorize==cur) {
+				MarkDirtCell(i,DetectLeft(j),4);
+			}
+			if (oldDirection!=4 && DetectRight(j)!=-1 && blocks[i,DetectRight(j)].colorize==cur) {
+				MarkDirtCell(i,DetectRight(j),3);
+			}	
 		}
 	}
 	
